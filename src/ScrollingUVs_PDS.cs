@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class ScrollingUVs_PDS : MonoBehaviour {
+
+    public int materialIndex = 0;
+    public Vector2 uvAnimationRate = new Vector2( 1.0f, 0.0f );
+    public string textureName = "_MainTex";
+
+    Vector2 uvOffset = Vector2.zero;
+
+    /// <summary>
+    /// The offset keeps advancing while the renderer is hidden, so scrolling resumes at the
+    /// accumulated position.
+    /// </summary>
+    void LateUpdate() 
+    {
+        uvOffset += ( uvAnimationRate * Time.deltaTime );
+        if(GetComponent<Renderer>().enabled)
+        {
+            GetComponent<Renderer>().materials[ materialIndex ].SetTextureOffset( textureName, uvOffset );
+        }
+    }
+}
