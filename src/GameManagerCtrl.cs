@@ -83,6 +83,7 @@ public class GameManagerCtrl : MonoBehaviour
     private void LoadData()
     {
         MyResource = new ResourcePool();
+        MyResource.GetInstance().LoadShip();
         for (int i = 0; i < MyResource.GetInstance().GetShipCount(); i++)
         {
             var obj = MyResource.GetInstance().GetShipObj(i);
