@@ -64,8 +64,8 @@ public static class GameScene
         Node("FailedBackground", ui);
 
         GameObject help = Node("ExplanationPanel", ui);
-        Node("English", help);
-        Node("Korean", help);
+        Node("English", help).SetActive(false);
+        Node("Korean", help).SetActive(false);
 
         IconPreview icons = Node("ShipIcons", Node("SelectShipPanel", ui)).AddComponent<IconPreview>();
         icons.icons = new Sprite[ShipCount];
