@@ -63,7 +63,7 @@ namespace UnityEngine
             {
                 if (!Active)
                     return false;
-                return transform.parent == null ? Engine.Roots.Contains(this) : transform.parent.gameObject.activeInHierarchy;
+                return transform.Parent == null ? Engine.Roots.Contains(this) : transform.Parent.gameObject.activeInHierarchy;
             }
         }
 
@@ -223,7 +223,6 @@ namespace UnityEngine
             gameObject = owner;
         }
 
-        public Transform parent { get { return Parent; } }
         public int childCount { get { return Children.Count; } }
 
         public Transform GetChild(int index)
@@ -264,7 +263,6 @@ namespace UnityEngine
 
             position = worldPos;
             rotation = worldRot;
-            gameObject.Awaken();
         }
 
         // Translate and Rotate work in the object's own axes.
