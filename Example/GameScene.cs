@@ -100,6 +100,11 @@ public static class GameScene
         }
     }
 
+    public static float GageFill()
+    {
+        return GameObject.Find("GageBackground").transform.GetChild(0).GetComponent<Image>().fillAmount;
+    }
+
     /// <summary>
     /// The zone on the gauge's 500-unit bar, turned back into fill amounts.
     /// </summary>

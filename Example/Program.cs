@@ -52,13 +52,12 @@ while ((line = Console.ReadLine()) != null)
 void PrintScreen()
 {
     Console.WriteLine("-- screen --");
-    PrintUI(GameObject.Find("GameUI").transform, "  ");
+    PrintUI(ui.transform, "  ");
 
     if (GameObject.Find("GageBackground") != null)
     {
         GameScene.GageZone(out float low, out float high);
-        float fill = GameObject.Find("GageBackground").transform.GetChild(0).GetComponent<Image>().fillAmount;
-        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "gauge: fill {0:F2}, zone {1:F2} to {2:F2}", fill, low, high));
+        Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "gauge: fill {0:F2}, zone {1:F2} to {2:F2}", GameScene.GageFill(), low, high));
     }
 
     for (int i = 0; i < maps.childCount; i++)

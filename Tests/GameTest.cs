@@ -67,11 +67,6 @@ public abstract class GameTest : IDisposable
         return GameObject.Find(name).GetComponent<Text>().text;
     }
 
-    protected static float Fill()
-    {
-        return GameObject.Find("GageBackground").transform.GetChild(0).GetComponent<Image>().fillAmount;
-    }
-
     protected static GameObject Map()
     {
         Transform maps = GameObject.Find("MapList").transform;
@@ -102,7 +97,7 @@ public abstract class GameTest : IDisposable
     protected void TapInZone()
     {
         GameScene.GageZone(out float low, out float high);
-        for (int i = 0; i < 500 && (Fill() <= low + 0.01f || Fill() >= high - 0.01f); i++)
+        for (int i = 0; i < 500 && (GameScene.GageFill() <= low + 0.01f || GameScene.GageFill() >= high - 0.01f); i++)
             Engine.Frame(GameScene.FrameTime);
         UI.StartShip();
     }

@@ -82,7 +82,7 @@ public class RuleTests : GameTest
             Assert.Equal(widths[level], high - low, 3);
             Assert.Contains((float)Math.Round((low + high) * 5f) / 10.0f, centres[level]);
             GameScene.Play(0.4f);
-            Assert.Equal(0.4f / fillTimes[level], Fill(), 2);
+            Assert.Equal(0.4f / fillTimes[level], GameScene.GageFill(), 2);
         }
     }
 

@@ -46,7 +46,7 @@ public class IAPManagerCtrl : IStoreListener
 
     public void OnInitializeFailed(InitializationFailureReason error)
     {
-        StoreController = null;
+        // No store connection: BuyNoAds fails at once.
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
