@@ -91,6 +91,7 @@ public class JobTests : GameTest
         UI.SelectShipNum(0);
         UI.StartAD();
 
+        Assert.Contains("[Unity Ads] rewardedVideo shown: Finished", Out.ToString());
         Assert.Equal(2, Manager.PlayCount);
         Assert.True(Shown("GameStartObj"));
         Assert.False(Shown("BuySelectPanel"));
@@ -273,13 +274,17 @@ public class JobTests : GameTest
         for (int i = 0; i < maps.childCount; i++)
             maps.GetChild(i).gameObject.SetActive(true);
         Material clouds = GameObject.Find("Clouds").GetComponent<Renderer>().materials[0];
-        float moonY = GameObject.Find("Moon").transform.rotation.y;
         float offset = clouds.GetTextureOffset("_MainTex").x;
 
         GameScene.Play(1f);
         Assert.Equal(0.2f, GameObject.Find("Earth").transform.rotation.eulerAngles.y, 2);
-        Assert.Equal(moonY + 0.1f, GameObject.Find("Moon").transform.rotation.y, 3);
+        Assert.Equal(10f, GameObject.Find("Moon").transform.rotation.eulerAngles.y, 2);
         Assert.Equal(offset + 1f, clouds.GetTextureOffset("_MainTex").x, 3);
+
+        // Paused, the Earth still turns in real time.
+        Time.timeScale = 0f;
+        GameScene.Play(1f);
+        Assert.Equal(0.4f, GameObject.Find("Earth").transform.rotation.eulerAngles.y, 2);
 
         UI.StartSelectShip();
         Transform icons = GameObject.Find("ShipIcons").transform;

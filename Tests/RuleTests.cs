@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -24,6 +25,27 @@ public class RuleTests : GameTest
         Assert.True(pool.GetCamAction(out float time, out Vector3 pos, out Vector3 rot, out int actionType));
         Assert.Equal(1, actionType);
         Assert.Equal(-180f, rot.y);
+    }
+
+    [Fact]
+    public void DecimalsReadTheSameOnAMachineWithCommaDecimals()
+    {
+        CultureInfo machine = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Start("[[{ \"Time\": 0.5 }]]", "[[{ \"Time\": 1.5 }]]");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = machine;
+        }
+        ResourcePool pool = new ResourcePool().GetInstance();
+        pool.ShipIdx = 0;
+
+        Assert.Equal(0.5f, Step(pool)[1]);
+        Assert.True(pool.GetCamAction(out float time, out Vector3 pos, out Vector3 rot, out int actionType));
+        Assert.Equal(1.5f, time);
     }
 
     [Fact]
@@ -131,7 +153,7 @@ public class RuleTests : GameTest
     public void TheLanderStopsOnTheGroundSeparatesThereAndRises()
     {
         Start("[[{ \"LanderIdx\": 0, \"PosY\": 20, \"Time\": 0.5 }, { \"LanderIdx\": 0, \"Time\": 2, \"Distance\": 30 }, " +
-            "{ \"LanderIdx\": 0, \"Time\": 1 }, { \"LanderIdx\": 0, \"PosY\": 1, \"RotY\": 180, \"Time\": 1, \"Distance\": 10 }]]");
+            "{ \"LanderIdx\": 0, \"Time\": 1 }, { \"LanderIdx\": 0, \"RotY\": 180, \"Time\": 1, \"Distance\": 10 }, { \"LanderIdx\": 1, \"Time\": 1 }]]");
         Launch(0);
         Transform lander = Manager.LanderObj.transform;
         GameObject stage = lander.GetChild(3).gameObject;
@@ -142,6 +164,10 @@ public class RuleTests : GameTest
         GameScene.Play(1f);
         Assert.False(stage.activeSelf);
         GameScene.Play(1f);
-        Assert.InRange(lander.position.y, 10.5f, 11.5f);
+        Assert.InRange(lander.position.y, 9.5f, 10.5f);
+
+        // A lander with no stage separates nothing on the ground.
+        GameScene.Play(1f);
+        Assert.DoesNotContain("Exception", Out.ToString());
     }
 }

@@ -37,7 +37,7 @@ public class ADManagerCtrl
         if (IsADReady())
         {
             var options = new ShowOptions { resultCallback = HandleShowResult };
-            Advertisement.Show(options);
+            Advertisement.Show("rewardedVideo", options);
         }
         else
         {

@@ -20,12 +20,15 @@ public class LanderCtrl : MonoBehaviour
     void Start()
     {
         // Expects the body at child 0, the explosion at child 1 and an optional fire effect under
-        // child 2; a lander with no children skips all of them.
+        // child 2; a child that is missing is skipped.
         if (gameObject.transform.childCount > 0)
         {
             LanderBody = gameObject.transform.GetChild(0).gameObject;
             Separation = gameObject.GetComponentInChildren<SeparationCtrl>();
-            ExplosionParticle = gameObject.transform.GetChild(1).GetComponent<ParticleSystem>();
+            if (gameObject.transform.childCount > 1)
+            {
+                ExplosionParticle = gameObject.transform.GetChild(1).GetComponent<ParticleSystem>();
+            }
             if (ExplosionParticle)
             {
                 ExplosionParticle.Stop();
@@ -64,13 +67,13 @@ public class LanderCtrl : MonoBehaviour
             return;
         }
 
-        // Clamps to the ground plane, and a lander already at height zero is not moved again.
+        // Clamps to the ground plane, and a lander already at height zero only moves upward.
         if (transform.position.y < 0.0f)
         {
             transform.position = new Vector3(transform.position.x, 0.0f, transform.position.z);
         }
 
-        if (transform.position.y != 0.0f)
+        if (transform.position.y != 0.0f || ActionDirection.y > 0.0f)
         {
             // Speed is distance over the whole sequence time, so the lander covers CalcuDistance
             // in SequanceTime seconds: 100 units over 2 s moves 50 units per second.
@@ -126,9 +129,11 @@ public class LanderCtrl : MonoBehaviour
                 else
                 {
                     ActionDirection = Vector3.zero;
-                    // Separation is used without a null check here, unlike ReSetObj.
-                    Separation.StartFireEffect();
-                    Separation.StartSeparation(SequanceTime);
+                    if (Separation != null)
+                    {
+                        Separation.StartFireEffect();
+                        Separation.StartSeparation(SequanceTime);
+                    }
                 }
             }
             else

@@ -7,8 +7,8 @@ public class PalnetRotate : MonoBehaviour {
     // Update is called once per frame
     void Update () {
         Quaternion _quat = gameObject.transform.rotation;
-        // Rotate 100 adds 1 per second to the raw quaternion y.
-        _quat.y += (Rotate* Time.deltaTime)*0.01f;//계산
+        // Rotate is the spin about the up axis in degrees per second.
+        _quat *= Quaternion.Euler(Vector3.up * (Rotate * Time.deltaTime));//계산
         gameObject.transform.rotation = _quat;
     }
 }

@@ -12,7 +12,7 @@ public class PlanetRotate : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Dividing by timeScale keeps the spin at RotateSpeed per real second.
-        transform.Rotate(Vector3.up * RotateSpeed * Time.deltaTime / Time.timeScale);
+        // Unscaled time keeps the spin at RotateSpeed per real second, paused or not.
+        transform.Rotate(Vector3.up * RotateSpeed * Time.unscaledDeltaTime);
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ResourcePool
@@ -269,25 +270,25 @@ public class ResourcePool
                     sequenceData.ActionType= int.Parse(nodeDataX["ActionType"].Value);
 
                 if(nodeDataX["Time"].Value.Length > 0)
-                    sequenceData.Time = float.Parse(nodeDataX["Time"].Value);
+                    sequenceData.Time = float.Parse(nodeDataX["Time"].Value, CultureInfo.InvariantCulture);
 
                 if(nodeDataX["PosX"].Value.Length > 0)
-                    sequenceData.Pos.x = float.Parse(nodeDataX["PosX"].Value);
+                    sequenceData.Pos.x = float.Parse(nodeDataX["PosX"].Value, CultureInfo.InvariantCulture);
 
                 if(nodeDataX["PosY"].Value.Length > 0)
-                    sequenceData.Pos.y = float.Parse(nodeDataX["PosY"].Value);
+                    sequenceData.Pos.y = float.Parse(nodeDataX["PosY"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["PosZ"].Value.Length > 0)
-                    sequenceData.Pos.z = float.Parse(nodeDataX["PosZ"].Value);
+                    sequenceData.Pos.z = float.Parse(nodeDataX["PosZ"].Value, CultureInfo.InvariantCulture);
 
                 if(nodeDataX["RotX"].Value.Length > 0)
-                    sequenceData.Rot.x = float.Parse(nodeDataX["RotX"].Value);
+                    sequenceData.Rot.x = float.Parse(nodeDataX["RotX"].Value, CultureInfo.InvariantCulture);
 
                 if(nodeDataX["RotY"].Value.Length > 0)
-                    sequenceData.Rot.y = float.Parse(nodeDataX["RotY"].Value);
+                    sequenceData.Rot.y = float.Parse(nodeDataX["RotY"].Value, CultureInfo.InvariantCulture);
 
                 if(nodeDataX["RotZ"].Value.Length > 0)
-                    sequenceData.Rot.z = float.Parse(nodeDataX["RotZ"].Value);
+                    sequenceData.Rot.z = float.Parse(nodeDataX["RotZ"].Value, CultureInfo.InvariantCulture);
 
                 Actions.CameraActionSequence.Add(sequenceData);
             }
@@ -347,7 +348,7 @@ public class ResourcePool
                     sequenceData.SceneChange = int.Parse(nodeDataX["SceneChange"].Value);
 
                 if(nodeDataX["Time"].Value.Length > 0)
-                    sequenceData.Time = float.Parse(nodeDataX["Time"].Value);
+                    sequenceData.Time = float.Parse(nodeDataX["Time"].Value, CultureInfo.InvariantCulture);
 
                 if(nodeDataX["TouchLevel"].Value.Length > 0)
                     sequenceData.TouchLevel = int.Parse(nodeDataX["TouchLevel"].Value);
@@ -365,25 +366,25 @@ public class ResourcePool
                     sequenceData.LanderIdx = int.Parse(nodeDataX["LanderIdx"].Value);
 
                 if (nodeDataX["PosX"].Value.Length > 0)
-                    sequenceData.Pos.x = float.Parse(nodeDataX["PosX"].Value);
+                    sequenceData.Pos.x = float.Parse(nodeDataX["PosX"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["PosY"].Value.Length > 0)
-                    sequenceData.Pos.y = float.Parse(nodeDataX["PosY"].Value);
+                    sequenceData.Pos.y = float.Parse(nodeDataX["PosY"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["PosZ"].Value.Length > 0)
-                    sequenceData.Pos.z = float.Parse(nodeDataX["PosZ"].Value);
+                    sequenceData.Pos.z = float.Parse(nodeDataX["PosZ"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["RotX"].Value.Length > 0)
-                    sequenceData.Rot.x = float.Parse(nodeDataX["RotX"].Value);
+                    sequenceData.Rot.x = float.Parse(nodeDataX["RotX"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["RotY"].Value.Length > 0)
-                    sequenceData.Rot.y = float.Parse(nodeDataX["RotY"].Value);
+                    sequenceData.Rot.y = float.Parse(nodeDataX["RotY"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["RotZ"].Value.Length > 0)
-                    sequenceData.Rot.z = float.Parse(nodeDataX["RotZ"].Value);
+                    sequenceData.Rot.z = float.Parse(nodeDataX["RotZ"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["Distance"].Value.Length > 0)
-                    sequenceData.Distance = float.Parse(nodeDataX["Distance"].Value);
+                    sequenceData.Distance = float.Parse(nodeDataX["Distance"].Value, CultureInfo.InvariantCulture);
 
                 if (nodeDataX["CountDownType"].Value.Length > 0)
                     sequenceData.CountDownType = int.Parse(nodeDataX["CountDownType"].Value);

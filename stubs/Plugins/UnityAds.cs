@@ -31,9 +31,9 @@ namespace UnityEngine.Advertisements
             return Initialized && TestReady;
         }
 
-        public static void Show(ShowOptions options)
+        public static void Show(string placementId, ShowOptions options)
         {
-            Console.WriteLine("[Unity Ads] video shown: " + TestResult);
+            Console.WriteLine("[Unity Ads] " + placementId + " shown: " + TestResult);
             options.resultCallback(TestResult);
         }
     }

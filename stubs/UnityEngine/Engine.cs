@@ -20,6 +20,7 @@ namespace UnityEngine
             Roots.Clear();
             Loaded = false;
             Now = 0;
+            Time.timeScale = 1f;
             Resources.Assets.Clear();
             PlayerPrefs.Values.Clear();
             Input.HeldKeys.Clear();
@@ -42,7 +43,8 @@ namespace UnityEngine
         /// </summary>
         public static void Frame(float deltaTime)
         {
-            Time.deltaTime = deltaTime;
+            Time.unscaledDeltaTime = deltaTime;
+            Time.deltaTime = deltaTime * Time.timeScale;
             Now += deltaTime;
 
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();

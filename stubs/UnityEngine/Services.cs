@@ -24,6 +24,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime;
+        public static float unscaledDeltaTime;
         public static float timeScale = 1f;
         public static float realtimeSinceStartup { get { return (float)(DateTime.Now - Process.GetCurrentProcess().StartTime).TotalSeconds; } }
     }
