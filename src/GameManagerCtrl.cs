@@ -279,7 +279,7 @@ public class GameManagerCtrl : MonoBehaviour
             LanderObj = null;
         LanderIdx = idx;
         if (LanderIdx == 0)
-            bInit = LanderObj == null ? true : false;
+            bInit = LanderObj == null;
 
         Vector3 Pos = Vector3.zero;
         float XPos = 0f;

@@ -81,7 +81,7 @@ public class GameUICtrl : MonoBehaviour
 
         // Compares the enum name as text, so only the exact name "Korean" selects the second
         // explanation child in ExplanationOpen.
-        bKoreaSystem = Application.systemLanguage.ToString() == "Korean" ? true : false;
+        bKoreaSystem = Application.systemLanguage.ToString() == "Korean";
     }
 
     // Update is called once per frame
@@ -382,22 +382,22 @@ public class GameUICtrl : MonoBehaviour
             case 0: // Easy
                 CountTime = 1.5f;
                 // Random.Range with ints excludes the upper bound, so this yields 0.6 or 0.7 only.
-                TouchfillAmount = (float)(UnityEngine.Random.Range(6, 8)) / 10.0f;
+                TouchfillAmount = UnityEngine.Random.Range(6, 8) / 10.0f;
                 CalcuOffset(1.4f);
                 break;
             case 1: // Normal
                 CountTime = 0.9f;
-                TouchfillAmount = (float)(UnityEngine.Random.Range(6, 8)) / 10.0f;
+                TouchfillAmount = UnityEngine.Random.Range(6, 8) / 10.0f;
                 CalcuOffset(1.0f);
                 break;
             case 2: // Hard
                 CountTime = 0.8f;
-                TouchfillAmount = (float)(UnityEngine.Random.Range(5, 7)) / 10.0f;
+                TouchfillAmount = UnityEngine.Random.Range(5, 7) / 10.0f;
                 CalcuOffset(0.7f);
                 break;
             case 3: // Hardest
                 CountTime = 0.8f;
-                TouchfillAmount = (float)(UnityEngine.Random.Range(3, 6)) / 10.0f;
+                TouchfillAmount = UnityEngine.Random.Range(3, 6) / 10.0f;
                 CalcuOffset(0.6f);
                 break;
         }

@@ -163,7 +163,7 @@ public class ResourcePool
         // message at index 4.
         if (idx == 3)
         {
-            if(GetMissionClear() == true)
+            if(GetMissionClear())
                 return TextGroup[4];
         }
 
@@ -198,12 +198,12 @@ public class ResourcePool
         }
 
          // This order fixes the ChangeSky index: 0 is EarthSky and 1 is SpaceSky when both load.
-         path = string.Format("prefabs/Materials/EarthSky");
+         path = "prefabs/Materials/EarthSky";
          UnityEngine.Material Mtrl = Resources.Load(path) as UnityEngine.Material;
          if(Mtrl)
              SkyMtrls.Add(Mtrl);
 
-         path = string.Format("prefabs/Materials/SpaceSky");
+         path = "prefabs/Materials/SpaceSky";
         Mtrl = Resources.Load(path) as UnityEngine.Material;
         if (Mtrl)
             SkyMtrls.Add(Mtrl);
@@ -211,7 +211,7 @@ public class ResourcePool
 
         // This order fixes the LanderIdx read from ShipAction: 0 is Lander, 1 is Return_1, 2 is
         // Return_2. Later ones shift down if one is missing.
-        path = string.Format("prefabs/Ships/Lander");
+        path = "prefabs/Ships/Lander";
         GameObject Landerspaceship = Resources.Load(path) as GameObject;
         if (Landerspaceship)
         {
@@ -220,7 +220,7 @@ public class ResourcePool
             LanderObject.Add(Landerspaceship);
         }
 
-        path = string.Format("prefabs/Ships/Return_1");
+        path = "prefabs/Ships/Return_1";
         Landerspaceship = Resources.Load(path) as GameObject;
         if (Landerspaceship)
         {
@@ -228,7 +228,7 @@ public class ResourcePool
             LanderObject.Add(Landerspaceship);
         }
 
-        path = string.Format("prefabs/Ships/Return_2");
+        path = "prefabs/Ships/Return_2";
         Landerspaceship = Resources.Load(path) as GameObject;
         if (Landerspaceship)
         {
@@ -258,8 +258,7 @@ public class ResourcePool
             for(int j=0; j< nodeData.Count; j++)
             {
                 SimpleJSON.JSONNode nodeDataX = nodeData[j];
-                CameraSequenceData sequenceData;
-                sequenceData = new CameraSequenceData();
+                CameraSequenceData sequenceData = new CameraSequenceData();
                 // A new struct is all zero, so ReSet supplies the defaults that absent fields
                 // keep.
                 sequenceData.ReSet();
@@ -339,8 +338,7 @@ public class ResourcePool
             for(int j=0; j< nodeData.Count; j++)
             {
                 SimpleJSON.JSONNode nodeDataX = nodeData[j];
-                ShipSequenceData sequenceData;
-                sequenceData = new ShipSequenceData();
+                ShipSequenceData sequenceData = new ShipSequenceData();
                 // Same as the camera parser: missing or empty fields keep the ReSet defaults, and
                 // non-numeric values throw.
                 sequenceData.ReSet();
