@@ -92,7 +92,7 @@ public class GameManagerCtrl : MonoBehaviour
 
             // Instantiating the component clones its whole GameObject. Clones stay inactive until
             // selected.
-            var spaceShipCtrlObj = Instantiate(obj.gameObject.GetComponent<SpaceShipCtrl>(), obj.transform.position, Quaternion.identity);
+            var spaceShipCtrlObj = Instantiate(obj.GetComponent<SpaceShipCtrl>(), obj.transform.position, Quaternion.identity);
 
             if (spaceShipCtrlObj == null)
                 continue;
@@ -106,7 +106,7 @@ public class GameManagerCtrl : MonoBehaviour
             if (obj == null)
                 continue;
 
-            var LandObj = Instantiate(obj.gameObject.GetComponent<LanderCtrl>(), obj.transform.position, Quaternion.identity);
+            var LandObj = Instantiate(obj.GetComponent<LanderCtrl>(), obj.transform.position, Quaternion.identity);
 
             if (LandObj == null)
                 continue;

@@ -48,22 +48,22 @@ public class GameUICtrl : MonoBehaviour
     {
         MyResource = new ResourcePool();
         Manager = GameObject.Find("GameManager").GetComponent<GameManagerCtrl>();
-        PercentGage = GameObject.Find("GageBackground").gameObject;
+        PercentGage = GameObject.Find("GageBackground");
         TouchAreaImg = GameObject.Find("TouchArea").GetComponent<Image>();
-        MissionPanel = GameObject.Find("MissionPanel").gameObject;
-        GameStartBtn = GameObject.Find("GameStartObj").gameObject;
-        GameADBtn = GameObject.Find("GameADObj").gameObject;
-        GameExitObj = GameObject.Find("ExitPanel").gameObject;
-        ADFailedObj = GameObject.Find("ADFaildPanel").gameObject;
-        LanderCountdownObj = GameObject.Find("CountdownText").gameObject;
-        FailedBackground = GameObject.Find("FailedBackground").gameObject;
-        GageCountdownObj = GameObject.Find("GageCountText").gameObject;
-        ExitBtn = GameObject.Find("ExitBtn").gameObject;
-        ExplanationObj = GameObject.Find("ExplanationPanel").gameObject;
-        ExplanationBtn = GameObject.Find("ExplanationBtn").gameObject;
-        SelectShipObj = GameObject.Find("SelectShipPanel").gameObject;
-        BuySelectObj = GameObject.Find("BuySelectPanel").gameObject;
-        BuyFailedObj = GameObject.Find("BuyFaildPanel").gameObject;
+        MissionPanel = GameObject.Find("MissionPanel");
+        GameStartBtn = GameObject.Find("GameStartObj");
+        GameADBtn = GameObject.Find("GameADObj");
+        GameExitObj = GameObject.Find("ExitPanel");
+        ADFailedObj = GameObject.Find("ADFaildPanel");
+        LanderCountdownObj = GameObject.Find("CountdownText");
+        FailedBackground = GameObject.Find("FailedBackground");
+        GageCountdownObj = GameObject.Find("GageCountText");
+        ExitBtn = GameObject.Find("ExitBtn");
+        ExplanationObj = GameObject.Find("ExplanationPanel");
+        ExplanationBtn = GameObject.Find("ExplanationBtn");
+        SelectShipObj = GameObject.Find("SelectShipPanel");
+        BuySelectObj = GameObject.Find("BuySelectPanel");
+        BuyFailedObj = GameObject.Find("BuyFaildPanel");
 
         MissionPanel.SetActive(false);
         GameStartBtn.SetActive(false);

@@ -36,7 +36,7 @@ public class LanderCtrl : MonoBehaviour
 
             if (gameObject.transform.childCount > 2)
             {
-                FireEffect = gameObject.transform.GetChild(2).transform.GetChild(0).GetComponent<ParticleSystem>();
+                FireEffect = gameObject.transform.GetChild(2).GetChild(0).GetComponent<ParticleSystem>();
             }
         }
     }
@@ -55,7 +55,7 @@ public class LanderCtrl : MonoBehaviour
                 gameObject.GetComponent<MeshRenderer>().enabled = true;
             }
 
-            LanderBody.gameObject.SetActive(true);
+            LanderBody.SetActive(true);
         }
     }
 
@@ -164,7 +164,7 @@ public class LanderCtrl : MonoBehaviour
         // Lander 0 reports its first child's position rather than its own.
         if (LanderIdx == 0)
         {
-            return gameObject.transform.GetChild(0).gameObject.transform.position;
+            return gameObject.transform.GetChild(0).position;
         }
         else { return gameObject.transform.position; }
     }
@@ -178,7 +178,7 @@ public class LanderCtrl : MonoBehaviour
                 gameObject.GetComponent<MeshRenderer>().enabled = false;
             }
 
-            LanderBody.gameObject.SetActive(false);
+            LanderBody.SetActive(false);
         }
 
         if (ExplosionParticle)

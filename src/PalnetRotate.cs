@@ -6,9 +6,7 @@ public class PalnetRotate : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        Quaternion _quat = gameObject.transform.rotation;
         // Rotate is the spin about the up axis in degrees per second.
-        _quat *= Quaternion.Euler(Vector3.up * (Rotate * Time.deltaTime));//계산
-        gameObject.transform.rotation = _quat;
+        gameObject.transform.rotation *= Quaternion.Euler(Vector3.up * (Rotate * Time.deltaTime));//계산
     }
 }
