@@ -29,10 +29,10 @@ public class ADManagerCtrl
         return Advertisement.IsReady("rewardedVideo");
     }
 
-    public void ShowAD(GameUICtrl TempUI)
+    public void ShowAD(GameUICtrl GameUI)
     {
         // The UI is remembered so the result callback can reach it after the ad closes.
-        UICtrl = TempUI;
+        UICtrl = GameUI;
 
         if (IsADReady())
         {

@@ -38,10 +38,10 @@ public class ADMobManagerCtrl
         Banner.Hide();
     }
 
-    public void ShowRewardBasedAd(GameUICtrl TempUI)
+    public void ShowRewardBasedAd(GameUICtrl GameUI)
     {
         // The UI is remembered so the callbacks can reach it after the ad closes.
-        UICtrl = TempUI;
+        UICtrl = GameUI;
         RewardedAd.Load(RewardUnitId, new AdRequest(), HandleRewardLoaded);
     }
 

@@ -282,12 +282,12 @@ public class GameManagerCtrl : MonoBehaviour
             bInit = LanderObj == null;
 
         Vector3 Pos = Vector3.zero;
-        float XPos = 0f;
+        float ActionTime = 0f;
         Quaternion Rot = Quaternion.identity;
-        float MaxTime = 0f;
+        float ActionDistance = 0f;
 
         // A ship must be selected, and idx must be below LanderList.Count for the lookup below.
-        SelectShipCtrl.GetLanderPos(bInit, out XPos, out Pos, out Rot, out MaxTime);
+        SelectShipCtrl.GetLanderPos(bInit, out ActionTime, out Pos, out Rot, out ActionDistance);
 
         if (LanderObj == null)
             LanderObj = LanderList[LanderIdx];
@@ -295,7 +295,7 @@ public class GameManagerCtrl : MonoBehaviour
         if(LanderObj)
         {
             LanderObj.gameObject.SetActive(true);
-            LanderObj.SetActionData(bInit, XPos, Pos, Rot, MaxTime);
+            LanderObj.SetActionData(bInit, ActionTime, Pos, Rot, ActionDistance);
         }
     }
     
@@ -309,9 +309,9 @@ public class GameManagerCtrl : MonoBehaviour
         AdMobManager.GetInstance().ShowRewardBasedAd(UICtrl);
 
         var AEvent = "AdMobChange";
-        Dictionary<string, object> boostParam = new Dictionary<string, object>();
-        boostParam.Add("UserID", AnalyticsSessionInfo.userId);
-        Analytics.CustomEvent(AEvent, boostParam);
+        Dictionary<string, object> eventParam = new Dictionary<string, object>();
+        eventParam.Add("UserID", AnalyticsSessionInfo.userId);
+        Analytics.CustomEvent(AEvent, eventParam);
     }
 
     public void LanderCoundownStart(float time)
@@ -355,21 +355,21 @@ public class GameManagerCtrl : MonoBehaviour
         MyResource.GetInstance().GetShipSequence(out idx, out action);
 
         var AEvent = "PlayGameOver";
-        Dictionary<string, object> boostParam = new Dictionary<string, object>();
-        boostParam.Add("UserID", AnalyticsSessionInfo.userId);
-        boostParam.Add("ShipIdx", idx);
-        boostParam.Add("LastAction", action);
-        Analytics.CustomEvent(AEvent, boostParam);
+        Dictionary<string, object> eventParam = new Dictionary<string, object>();
+        eventParam.Add("UserID", AnalyticsSessionInfo.userId);
+        eventParam.Add("ShipIdx", idx);
+        eventParam.Add("LastAction", action);
+        Analytics.CustomEvent(AEvent, eventParam);
     }
 
     public void CustomAnalyticsExitLog()
     {
         var AEvent = "GameExit";
-        Dictionary<string, object> boostParam = new Dictionary<string, object>();
-        boostParam.Add("UserID", AnalyticsSessionInfo.userId);
-        boostParam.Add("PlayAllCount", AnalyticPlayAllCount);
+        Dictionary<string, object> eventParam = new Dictionary<string, object>();
+        eventParam.Add("UserID", AnalyticsSessionInfo.userId);
+        eventParam.Add("PlayAllCount", AnalyticPlayAllCount);
         // Seconds since app start in real time, unaffected by timeScale.
-        boostParam.Add("AllPlayTimeSec", Time.realtimeSinceStartup);
-        Analytics.CustomEvent(AEvent, boostParam);
+        eventParam.Add("AllPlayTimeSec", Time.realtimeSinceStartup);
+        Analytics.CustomEvent(AEvent, eventParam);
     }
 }

@@ -22,7 +22,7 @@ public class GameUICtrl : MonoBehaviour
     private int TouchLevel = 5;
     private int SelectShipIndex = -1;
 
-    private string StrGageCount;
+    private string StrCountFormat;
     private bool bKoreaSystem;
     private string GoogleUrl = "https://play.google.com/store/apps/details?id=com.CalbeNix.SpaceLaunch";
 
@@ -134,10 +134,10 @@ public class GameUICtrl : MonoBehaviour
             if (LanderCount > 0)
             {
                 int ShowNum = (int)LanderCount;
-                StrGageCount = MyResource.GetInstance().GetText(13);
+                StrCountFormat = MyResource.GetInstance().GetText(13);
                 // Casting truncates, so adding one shows 3, 2, 1 for a remaining time of 2.x, 1.x
                 // and 0.x seconds.
-                LanderCountdownObj.GetComponent<Text>().text = string.Format(StrGageCount, (ShowNum + 1));
+                LanderCountdownObj.GetComponent<Text>().text = string.Format(StrCountFormat, (ShowNum + 1));
             }
             else
             {
@@ -160,8 +160,8 @@ public class GameUICtrl : MonoBehaviour
                 if (GageCount > 0)
                 {
                     int ShowNum = (int)GageCount;
-                    StrGageCount = MyResource.GetInstance().GetText(10);
-                    GageCountdownObj.GetComponent<Text>().text = string.Format(StrGageCount, (ShowNum + 1));
+                    StrCountFormat = MyResource.GetInstance().GetText(10);
+                    GageCountdownObj.GetComponent<Text>().text = string.Format(StrCountFormat, (ShowNum + 1));
                 }
                 else
                 {
@@ -182,11 +182,11 @@ public class GameUICtrl : MonoBehaviour
     {
         if (PercentGage.activeSelf)
         {
-            float fTemp = PercentGage.transform.GetChild(0).GetComponent<Image>().fillAmount;
+            float fFill = PercentGage.transform.GetChild(0).GetComponent<Image>().fillAmount;
 
             // Strict bounds: a fill exactly at the zone edge misses. With TouchfillAmount 0.7 and
             // TouchRange 0.14 a hit needs 0.56 < fill < 0.84.
-            if (fTemp < TouchfillAmount + TouchRange && fTemp > TouchfillAmount - TouchRange)
+            if (fFill < TouchfillAmount + TouchRange && fFill > TouchfillAmount - TouchRange)
             {
                 return true;
             }
@@ -219,7 +219,7 @@ public class GameUICtrl : MonoBehaviour
     {
         MissionPanel.SetActive(bOpen);
 
-        TextGroupCtrl TempTextCtrl = MissionPanel.transform.GetChild(0).GetComponent<TextGroupCtrl>();
+        TextGroupCtrl MissionTextCtrl = MissionPanel.transform.GetChild(0).GetComponent<TextGroupCtrl>();
 
         // Closing the panel ends the game; opening it only refreshes the mission text.
         if (!bOpen)
@@ -237,12 +237,12 @@ public class GameUICtrl : MonoBehaviour
         }
         else
         {
-            string StrTemp = MyResource.GetInstance().GetText(TempTextCtrl.GetIndex());
+            string StrMission = MyResource.GetInstance().GetText(MissionTextCtrl.GetIndex());
 
             // A null lookup keeps whatever text the panel already holds.
-            if (StrTemp != null)
+            if (StrMission != null)
             {
-                TempTextCtrl.GetComponent<Text>().text = StrTemp;
+                MissionTextCtrl.GetComponent<Text>().text = StrMission;
             }
         }
     }

@@ -77,8 +77,8 @@ public class LanderCtrl : MonoBehaviour
         {
             // Speed is distance over the whole sequence time, so the lander covers CalcuDistance
             // in SequanceTime seconds: 100 units over 2 s moves 50 units per second.
-            float fTemp = (CalcuDistance / SequanceTime) * Time.deltaTime;
-            transform.Translate(ActionDirection * fTemp);
+            float fMove = (CalcuDistance / SequanceTime) * Time.deltaTime;
+            transform.Translate(ActionDirection * fMove);
         }
 
         CalcuSequanceTime -= Time.deltaTime;

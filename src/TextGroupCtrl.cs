@@ -12,12 +12,12 @@ public class TextGroupCtrl : MonoBehaviour
     void Start()
     {
         ResourcePool MyResource = new ResourcePool();
-        string StrTemp = MyResource.GetInstance().GetText(TextIndex);
+        string StrText = MyResource.GetInstance().GetText(TextIndex);
 
         // A null text leaves the label as it is.
-        if (StrTemp != null)
+        if (StrText != null)
         {
-            GetComponent<Text>().text = StrTemp;
+            GetComponent<Text>().text = StrText;
         }
     }
 
