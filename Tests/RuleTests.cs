@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The rules the jobs rest on, each on step data of its own where it needs it.
+// The rules the game rests on, each on step data of its own where it needs it.
 public class RuleTests : GameTest
 {
     // Found, time, PosX, distance, scene, touch, separation, fire, stop, lander, countdown.

@@ -6,11 +6,11 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of shared/JOBS.md, driven as the Example drives the game.
-public class JobTests : GameTest
+// One test for each thing a player does, driven as the Example drives the game.
+public class PlayTests : GameTest
 {
     [Fact]
-    public void Job1_StartLoadsTheDataAndShowsTheStartScreen()
+    public void StartLoadsTheDataAndShowsTheStartScreen()
     {
         ResourcePool pool = new ResourcePool().GetInstance();
         Assert.Equal(2, pool.GetShipCount());
@@ -27,7 +27,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job2_HelpShowsTheChildOfTheMachinesLanguage()
+    public void HelpShowsTheChildOfTheMachinesLanguage()
     {
         UI.ExplanationOpen(true);
         Assert.True(Shown("English"));
@@ -52,7 +52,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job3_BackOpensTheExitPanelAndNoClosesIt()
+    public void BackOpensTheExitPanelAndNoClosesIt()
     {
         Input.HeldKeys.Add(KeyCode.Escape);
         Engine.Frame(GameScene.FrameTime);
@@ -68,7 +68,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job4_ChoosingAShipSpendsAPlayOrOffersTheBuyPanel()
+    public void ChoosingAShipSpendsAPlayOrOffersTheBuyPanel()
     {
         UI.StartSelectShip();
         Assert.True(Shown("SelectShipPanel"));
@@ -85,7 +85,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job5_AWatchedVideoGivesTwoPlays()
+    public void AWatchedVideoGivesTwoPlays()
     {
         UI.StartSelectShip();
         UI.SelectShipNum(0);
@@ -100,7 +100,7 @@ public class JobTests : GameTest
     [Theory]
     [InlineData(false, ShowResult.Finished)]
     [InlineData(true, ShowResult.Skipped)]
-    public void Job5_AVideoNotReadyOrSkippedTurnsToAdMob(bool ready, ShowResult result)
+    public void AVideoNotReadyOrSkippedTurnsToAdMob(bool ready, ShowResult result)
     {
         Advertisement.TestReady = ready;
         Advertisement.TestResult = result;
@@ -114,7 +114,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job5_WhenAdMobFailsTooTheAdFailedPanelOpens()
+    public void WhenAdMobFailsTooTheAdFailedPanelOpens()
     {
         Advertisement.TestResult = ShowResult.Failed;
         MobileAds.TestLoadFails = true;
@@ -131,7 +131,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job6_TheStoreAnswersUnpaid()
+    public void TheStoreAnswersUnpaid()
     {
         UI.StartBuy();
 
@@ -142,7 +142,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job6_APaidNoAdsIsSavedHidesTheBannerAndStopsCounting()
+    public void APaidNoAdsIsSavedHidesTheBannerAndStopsCounting()
     {
         UnityPurchasing.TestPays = true;
         UI.StartBuy();
@@ -158,7 +158,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job7_ATapInTheZoneLaunchesTheShipAndTheCamera()
+    public void ATapInTheZoneLaunchesTheShipAndTheCamera()
     {
         Choose(0);
         UI.StartGame();
@@ -177,7 +177,7 @@ public class JobTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Job7_AMissedOrNoTapBlowsTheShipUp(bool tap)
+    public void AMissedOrNoTapBlowsTheShipUp(bool tap)
     {
         Choose(0);
         UI.StartGame();
@@ -199,7 +199,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job8_TheFlightPlaysEveryStepThroughTheMapsAndLanders()
+    public void TheFlightPlaysEveryStepThroughTheMapsAndLanders()
     {
         List<string> seen = new List<string>();
         Launch(1);
@@ -222,7 +222,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job9_ClosingTheMissionPutsTheStartScreenBack()
+    public void ClosingTheMissionPutsTheStartScreenBack()
     {
         Launch(1);
         GameObject ship = Manager.SelectShipObj();
@@ -249,7 +249,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job9_ClosingAFailedMissionPutsTheBurningShipBackWithoutTheStorePage()
+    public void ClosingAFailedMissionPutsTheBurningShipBackWithoutTheStorePage()
     {
         Launch(1);
         Transform ship = Manager.SelectShipObj().transform;
@@ -268,7 +268,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_ScenePiecesTurnScrollAndMakeIcons()
+    public void ScenePiecesTurnScrollAndMakeIcons()
     {
         Transform maps = GameObject.Find("MapList").transform;
         for (int i = 0; i < maps.childCount; i++)
